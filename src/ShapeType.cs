@@ -1,0 +1,16 @@
+using System.Windows.Forms;
+using System.Drawing.Imaging;
+using Particle;
+
+namespace ParticleEditor
+{
+    /// <summary>
+    /// Members take implicit values 0, 1, 2; reordering changes stored numbers.
+    /// </summary>
+    enum ShapeType
+    {
+        POINT,
+        LINE,
+        RECT
+    }
+}
