@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using System.Drawing.Imaging;
-using Particle;
 
 namespace ParticleEditor
 {
