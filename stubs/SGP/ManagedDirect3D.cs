@@ -1,6 +1,7 @@
 // Stand-in for the DirectX wrapper's device (SGP), which can't be had here: the frame is a
-// Bitmap the size of the render control, cleared with GDI+ and shown as the control's Image.
+// Bitmap the size of the render control, drawn on with GDI+ and shown as the control's Image.
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 
 namespace SGP
@@ -9,17 +10,20 @@ namespace SGP
     {
         public static readonly ManagedDirect3D Instance = new ManagedDirect3D();
         private PictureBox Target;
-        internal Bitmap Frame;
+        private Bitmap Frame;
+        internal Graphics Canvas;
 
         public void Initialize(PictureBox target)
         {
             Target = target;
             Frame = new Bitmap(target.ClientSize.Width, target.ClientSize.Height);
+            Canvas = Graphics.FromImage(Frame);
+            Canvas.InterpolationMode = InterpolationMode.NearestNeighbor;
         }
 
         public void Clear(Color color)
         {
-            using (Graphics g = Graphics.FromImage(Frame)) g.Clear(color);
+            Canvas.Clear(color);
         }
 
         public void Present()

@@ -3,7 +3,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
 
@@ -43,16 +42,16 @@ namespace SGP
             tint.Matrix11 = green / 255f;
             tint.Matrix22 = blue / 255f;
             tint.Matrix33 = alpha / 255f;
+            Graphics g = ManagedDirect3D.Instance.Canvas;
+            g.ResetTransform();
+            g.TranslateTransform(x, y);
+            g.ScaleTransform(scaleX, scaleY);
+            g.TranslateTransform(centerX, centerY);
+            g.RotateTransform((float)(rotation * 180 / Math.PI));
+            g.TranslateTransform(-centerX, -centerY);
             using (ImageAttributes attributes = new ImageAttributes())
-            using (Graphics g = Graphics.FromImage(ManagedDirect3D.Instance.Frame))
             {
                 attributes.SetColorMatrix(tint);
-                g.InterpolationMode = InterpolationMode.NearestNeighbor;
-                g.TranslateTransform(x, y);
-                g.ScaleTransform(scaleX, scaleY);
-                g.TranslateTransform(centerX, centerY);
-                g.RotateTransform((float)(rotation * 180 / Math.PI));
-                g.TranslateTransform(-centerX, -centerY);
                 g.DrawImage(texture, new Rectangle(0, 0, section.Width, section.Height),
                     section.X, section.Y, section.Width, section.Height, GraphicsUnit.Pixel, attributes);
             }
