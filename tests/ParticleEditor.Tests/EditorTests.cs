@@ -64,7 +64,10 @@ namespace ParticleEditor.Tests
             Dictionary<Point, Color> lit = new Dictionary<Point, Color>();
             for (int x = 0; x < frame.Width; x++)
                 for (int y = 0; y < frame.Height; y++)
-                    if (frame.GetPixel(x, y).ToArgb() != Color.Black.ToArgb()) lit[new Point(x, y)] = frame.GetPixel(x, y);
+                {
+                    Color c = frame.GetPixel(x, y);
+                    if (c.ToArgb() != Color.Black.ToArgb()) lit[new Point(x, y)] = c;
+                }
             return lit;
         }
 
