@@ -33,10 +33,9 @@ namespace ParticleEditor.Tests
             }
         }
 
-        static Emitter Initialized()
+        static Emitter Initialized(Emitter e)
         {
             SGP.ManagedDirect3D.Instance.Initialize(Screen);
-            Emitter e = new Emitter();
             AnswerDialog(() => { e.Initialize(); return e; });
             return e;
         }
@@ -49,7 +48,7 @@ namespace ParticleEditor.Tests
                 ScaleFinalX1 = 1, ScaleFinalY1 = 1, AlphaInitial1 = alpha, AlphaFinal1 = alpha,
                 Color11 = color1, Color21 = color2 };
             if (more != null) more(settings);
-            Emitter e = Initialized();
+            Emitter e = Initialized(new Emitter());
             e.InitializeParticles(settings);
             return e;
         }
@@ -92,8 +91,7 @@ namespace ParticleEditor.Tests
         [Fact]
         public void InitializeLoadsPuffAndKeepsThePathWhenCancelled()
         {
-            Emitter e = new Emitter { SystemPath1 = "before", Continuous1 = true };
-            AnswerDialog(() => { e.Initialize(); return e; });
+            Emitter e = Initialized(new Emitter { SystemPath1 = "before", Continuous1 = true });
             Assert.Equal("before", e.SystemPath1);
             Assert.Equal(new Size(16, 16), new Size(SGP.ManagedTextureManager.Instance.GetTextureWidth(e.ImageID1),
                 SGP.ManagedTextureManager.Instance.GetTextureHeight(e.ImageID1)));
