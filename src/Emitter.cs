@@ -116,12 +116,9 @@ namespace ParticleEditor
                 particle.PosX = Rand.Next((int)PosX, (int)PosX + Width);
                 particle.PosY = Rand.Next((int)PosY, (int)PosY + Height);
                 double r = Rand.NextDouble();
-                // Random.Next excludes its upper bound, so res runs from LifetimeMin to
-                // LifetimeMax - 1 and needs LifetimeMax >= LifetimeMin, or Random.Next throws.
-                // Scaling by r in [0, 1) gives a lifetime of up to res; with Min 2 and Max 6, res
-                // = 4 and r = 0.5 give 2 seconds.
-                int res = Rand.Next((int)LifetimeMin, (int)LifetimeMax);
-                particle.Lifetime = (float)(res * r);
+                // r in [0, 1) places the lifetime from LifetimeMin up to LifetimeMax; with Min 2
+                // and Max 6, r = 0.5 gives 4 seconds.
+                particle.Lifetime = (float)(LifetimeMin + (LifetimeMax - LifetimeMin) * r);
                 // This adds jitter around the initial velocity. The bound is exclusive, so the
                 // offset runs from -10 to +9.
                 particle.VelX = Rand.Next(
@@ -168,7 +165,7 @@ namespace ParticleEditor
             {
 
                 // A continuous emitter recycles the expired particle in place with fresh random
-                // values. The transition rates computed at spawn are kept.
+                // values, and transition rates for its new lifetime.
                 if (Continuous)
                 {
                     particle.PosX = Rand.Next((int)PosX, (int)PosX + Width);
@@ -181,8 +178,13 @@ namespace ParticleEditor
                     particle.ScaleY = ScaleInitialY;
                     double r = Rand.NextDouble();
 
-                    int res = Rand.Next((int)LifetimeMin, (int)LifetimeMax);
-                    particle.Lifetime = (float)(res * r);
+                    particle.Lifetime = (float)(LifetimeMin + (LifetimeMax - LifetimeMin) * r);
+                    particle.VelXTransition = (VelFinalX - VelInitialX) / particle.Lifetime;
+                    particle.VelYTransition = (VelFinalY - VelInitialY) / particle.Lifetime;
+                    particle.ScaleXTransition = (ScaleFinalX - ScaleInitialX) / particle.Lifetime;
+                    particle.ScaleYTransition = (ScaleFinalY - ScaleInitialY) / particle.Lifetime;
+                    particle.RotationTransition = (RotationFinal - RotationInitial) / particle.Lifetime;
+                    particle.AlphaTransition = (AlphaFinal - AlphaInitial) / particle.Lifetime;
                     particle.Rotation = RotationInitial;
                     if (Rand.Next(1, 3) == 1) particle.Color = Color1; else particle.Color = Color2;
                     particle.Alpha = AlphaInitial;

@@ -132,6 +132,15 @@ namespace ParticleEditor.Tests
             Emitter recycling = Burst(1, 1, 255, Color.Red, Color.Red, s => { s.LifetimeMin1 = 2; s.LifetimeMax1 = 2; s.Continuous1 = true; });
             recycling.Update(TimeSpan.FromSeconds(3));
             Assert.NotEmpty(Frame(recycling));
+
+            // Scale 1 to 3 over a lifetime of 2 is at 2, 32 pixels wide, after a second.
+            Emitter growing = Burst(1, 1, 255, Color.Red, Color.Red, s => { s.LifetimeMin1 = 2; s.LifetimeMax1 = 2; s.ScaleFinalX1 = 3; s.Continuous1 = true; });
+            growing.Update(TimeSpan.FromSeconds(1));
+            Assert.Equal(32, Frame(growing).Keys.Select(p => p.X).Distinct().Count());
+            // Recycled with a lifetime of 4, it grows at the new rate: again 32 wide after 2 seconds.
+            growing.LifetimeMin1 = growing.LifetimeMax1 = 4;
+            growing.Update(TimeSpan.FromSeconds(2));
+            Assert.Equal(32, Frame(growing).Keys.Select(p => p.X).Distinct().Count());
         }
     }
 }
