@@ -74,7 +74,7 @@ namespace ParticleEditor
              ImageFileName = "Puff.png";
              // The texture is loaded from the startup resources folder (sysPath), not from the
              // folder chosen above.
-             ImageID = tex.LoadTexture(sysPath + "Puff.png", 0);
+             ImageID = tex.LoadTexture(sysPath + ImageFileName, 0);
              PosX = 150;
              PosY = 400;
              Continuous = false;
